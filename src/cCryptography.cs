@@ -121,7 +121,7 @@ namespace AlleMex
                                      CryptoStreamMode.Read);
 
             fromEncrypt = new byte[txtToDecrypt.Length];
-            msDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
+            msDecrypt.ReadAtLeast(fromEncrypt, fromEncrypt.Length, false);
             string rit = textConverter.GetString(fromEncrypt);
             if (rit.Contains("\0"))
             {

@@ -68,6 +68,8 @@ namespace AlleMex
             cs.Write(bToCrypt, 0, bToCrypt.Length);
             cs.FlushFinalBlock();
             bCrypt = ms.ToArray();
+            cs.Dispose();
+            encrypt.Dispose();
 
             StringBuilder ret = new StringBuilder(bCrypt.Length * 2);
             for (int i = 0; i < bCrypt.Length; i++)
@@ -122,6 +124,8 @@ namespace AlleMex
 
             fromEncrypt = new byte[txtToDecrypt.Length];
             msDecrypt.ReadAtLeast(fromEncrypt, fromEncrypt.Length, false);
+            msDecrypt.Dispose();
+            decrypt.Dispose();
             string rit = textConverter.GetString(fromEncrypt);
             if (rit.Contains("\0"))
             {
